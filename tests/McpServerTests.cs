@@ -14,6 +14,7 @@ public class McpServerTests
         [
             new("gruss", "Grüßt", schema, (arg, _) => Task.FromResult($"Hallo {arg["wer"]}")),
             new("kaputt", "Wirft", schema, (_, _) => throw new InvalidOperationException("geht nicht")),
+            new("zeit", "Eigene Zeitgrenze", schema, (_, _) => throw new TaskCanceledException("Zeit um")),
         ], "test", "1.0");
         string[] eingabe =
         [
@@ -23,6 +24,7 @@ public class McpServerTests
             """{"jsonrpc":"2.0","id":3,"method":"tools/list"}""",
             """{"jsonrpc":"2.0","id":4,"method":"tools/call","params":{"name":"gruss","arguments":{"wer":"Welt"}}}""",
             """{"jsonrpc":"2.0","id":5,"method":"tools/call","params":{"name":"kaputt"}}""",
+            """{"jsonrpc":"2.0","id":8,"method":"tools/call","params":{"name":"zeit"}}""",
             "{kaputt",
             """{"jsonrpc":"2.0","id":6,"method":"gibts/nicht"}""",
             """{"jsonrpc":"2.0","id":7,"method":"tools/call","params":{"name":"fehlt"}}""",
@@ -33,13 +35,14 @@ public class McpServerTests
 
         var a = Encoding.UTF8.GetString(aus.ToArray()).Split('\n', StringSplitOptions.RemoveEmptyEntries)
             .Select(z => JsonNode.Parse(z)!).ToList();
-        Assert.Equal([1, 2, 3, 4, 5, -1, 6, 7], a.Select(x => x["id"]?.GetValue<int>() ?? -1));
+        Assert.Equal([1, 2, 3, 4, 5, 8, -1, 6, 7], a.Select(x => x["id"]?.GetValue<int>() ?? -1));
         Assert.Equal("2025-03-26", (string?)a[0]["result"]!["protocolVersion"]);
         Assert.Equal("2025-06-18", (string?)a[1]["result"]!["protocolVersion"]);
-        Assert.Equal(["gruss", "kaputt"], a[2]["result"]!["tools"]!.AsArray().Select(w => (string?)w!["name"]));
+        Assert.Equal(["gruss", "kaputt", "zeit"], a[2]["result"]!["tools"]!.AsArray().Select(w => (string?)w!["name"]));
         Assert.Equal("Hallo Welt", (string?)a[3]["result"]!["content"]![0]!["text"]);
         Assert.False((bool)a[3]["result"]!["isError"]!);
         Assert.True((bool)a[4]["result"]!["isError"]!);
-        Assert.Equal([-32700, -32601, -32602], a[5..].Select(x => (int)x["error"]!["code"]!));
+        Assert.True((bool)a[5]["result"]!["isError"]!);
+        Assert.Equal([-32700, -32601, -32602], a[6..].Select(x => (int)x["error"]!["code"]!));
     }
 }

@@ -152,10 +152,11 @@ public sealed class McpServer(
         {
             text = await werkzeug.Lauf(arg, ct);
         }
-        catch (OperationCanceledException)
+        catch (OperationCanceledException) when (ct.IsCancellationRequested)
         {
-            // Cancellation is rethrown rather than reported as a failed tool result. The outer
-            // catch also lets it through, so it ends LaufeAsync.
+            // Cancellation of the server token is rethrown rather than reported as a failed tool
+            // result. The outer catch also lets it through, so it ends LaufeAsync. A tool's own
+            // timeout counts as a failed call below.
             throw;
         }
         catch (Exception ex) when (ex is not OutOfMemoryException)
