@@ -27,7 +27,7 @@ public static partial class RoadmapLeser
         // before any heading become "area.number".
         var etappe = bereich;
         string? ueberschrift = null;
-        int? spKennung = null, spStand = null, spEller = null;
+        int? spKennung = null, spStand = null, spTitel = null;
         var genutzt = new HashSet<string>(StringComparer.Ordinal);
 
         foreach (var roh in markdown.ReplaceLineEndings("\n").Split('\n'))
@@ -40,12 +40,12 @@ public static partial class RoadmapLeser
                 etappe = Etappe(ueberschrift) ?? etappe;
                 // A heading ends the current table; the next table row must be a header again
                 // before tasks are read.
-                spKennung = spStand = spEller = null;
+                spKennung = spStand = spTitel = null;
                 continue;
             }
             // Any non-table line, including a blank one, also ends the table, so two tables
             // separated by text are detected separately.
-            if (!zeile.StartsWith('|')) { spKennung = spStand = spEller = null; continue; }
+            if (!zeile.StartsWith('|')) { spKennung = spStand = spTitel = null; continue; }
 
             var zellen = Zellen(zeile);
             // Separator rows like "|---|:--:|" are skipped without consuming the header state, so
@@ -66,7 +66,7 @@ public static partial class RoadmapLeser
                     spKennung = nKen; spStand = nSta;
                     // The title is the first column that is neither id nor status; with only two
                     // columns it is -1 and the title falls back to the id.
-                    spEller = Enumerable.Range(0, zeileKlein.Count)
+                    spTitel = Enumerable.Range(0, zeileKlein.Count)
                         .FirstOrDefault(i => i != nKen && i != nSta, -1);
                 }
                 else spKennung = -1; // keine kennende Kopfzeile
@@ -75,7 +75,7 @@ public static partial class RoadmapLeser
             if (spKennung < 0) continue;
 
             var kennung = Klar(Zelle(zellen, spKennung.Value));
-            var titel = Klar(Zelle(zellen, spEller ?? -1));
+            var titel = Klar(Zelle(zellen, spTitel ?? -1));
             var stand = Klar(Zelle(zellen, spStand ?? -1));
             if (kennung.Length == 0) { unerkannt.Add(roh); continue; }
 
