@@ -11,11 +11,4 @@ public sealed record Befehl(
     string ZielRechner,
     BefehlsStand Stand,
     DateTimeOffset Zeit,
-    long? Uebergabe = null)
-{
-    /// <summary>
-    /// Redeclared explicitly, still init-only and seeded from the parameter, which defaults to null
-    /// when omitted.
-    /// </summary>
-    public long? Uebergabe { get; init; } = Uebergabe;
-}
+    long? Uebergabe = null);
