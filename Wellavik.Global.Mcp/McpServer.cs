@@ -89,7 +89,7 @@ public sealed class McpServer(
         if (satz["method"] is not { } methodeNode || methodeNode.GetValueKind() != JsonValueKind.String)
             return hatId ? Fehler(id, -32600, "Feld 'method' fehlt.") : null;
 
-        var methode = satz["method"]!.GetValue<string>();
+        var methode = methodeNode.GetValue<string>();
 
         // Ohne id ist es eine Mitteilung: darauf wird nicht geantwortet.
         if (!hatId)

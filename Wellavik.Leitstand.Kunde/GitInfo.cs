@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Diagnostics;
-using System.Text.Json;
 using Wellavik.Leitstand.Modell;
 
 namespace Wellavik.Leitstand.Kunde;

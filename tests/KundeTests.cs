@@ -1,6 +1,5 @@
 using System.Text.Json;
 using Wellavik.Leitstand.Kunde;
-using Wellavik.Leitstand.Modell;
 
 namespace Wellavik.Tests;
 
