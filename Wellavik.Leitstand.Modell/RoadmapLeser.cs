@@ -114,9 +114,8 @@ public static partial class RoadmapLeser
             || t.StartsWith('✅') || t.StartsWith('✔') || t == "done") return AufgabenStand.Fertig;
         if (t.StartsWith("in arbeit", StringComparison.Ordinal) || t.StartsWith("läuft", StringComparison.Ordinal))
             return AufgabenStand.InArbeit;
-        // A plain "offen…" prefix is tested only after the other states, so e.g. "offen, in
-        // arbeit" is not caught here but "in arbeit" would win over nothing; order decides the
-        // result.
+        // Partly done work ("teilweise", "🟡") and any longer text starting with "offen" still
+        // count as Offen.
         if (t.StartsWith("teilweise", StringComparison.Ordinal) || t.StartsWith("🟡", StringComparison.Ordinal)
             || t.StartsWith("offen", StringComparison.Ordinal))
             return AufgabenStand.Offen;
